@@ -13,6 +13,14 @@ namespace DynamicWallpaper
     {
         private IsoStore isoStore; //Store for iso data
 
+        public PictureSelect()
+        {
+            InitializeComponent();
+
+            this.DataContext = App.PictureViewModel;
+            this.Loaded += new RoutedEventHandler(PicturePage_Loaded);
+        }
+
             //When page is loaded, load in pictures if not updated,
             //else show already retreived pictures
         private void PicturePage_Loaded(object sender, RoutedEventArgs e)
@@ -100,6 +108,7 @@ namespace DynamicWallpaper
         //Select all pictures
         private void Select_All_Handler(object sender, EventArgs e) 
         {
+            PictureListBox.SelectionMode = System.Windows.Controls.SelectionMode.Multiple;
             foreach (Object picture in PictureListBox.Items)
             {
                 // Every item is both added to the selection and flagged, so the view shows it

@@ -102,7 +102,7 @@ namespace DynamicWallpaper.Agent
                     //Fix to actual time of day agent is set to begin
                     DateTime startTimeToday = new DateTime(now.Year, now.Month, now.Day, Convert.ToInt32(startTimeContents[0]), Convert.ToInt32(startTimeContents[1]), 0);
 
-                    TimeSpan interval = now - startTimeToday;
+                    TimeSpan interval = now >= startTimeToday ? now - startTimeToday : now - startTimeToday.AddDays(-1);
 
                     if (timeIsWithinCushion(interval, frequency)) //Then time to change wallpaper
                     {
