@@ -48,7 +48,7 @@ namespace System.Windows.Controls
         }
     }
 
-    public enum SelectionMode { Single, Multiple, Extended }
+    public enum SelectionMode { Single, Multiple }
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
@@ -194,7 +194,7 @@ namespace System.Windows.Media
     public class Brush { }
     public class ImageSource { }
 
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
+    public enum Stretch { Fill, UniformToFill }
 
     public class ImageBrush : Brush
     {
