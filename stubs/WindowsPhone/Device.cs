@@ -23,6 +23,7 @@ namespace WindowsPhone
     {
         private static string appName;
         private static XElement manifest;
+        private static XElement agent;
         internal static string PicturesFolder;
         internal static PhoneApplicationFrame Frame;
         internal static bool IsProvider;
@@ -40,6 +41,7 @@ namespace WindowsPhone
             Store.Remove();
             appName = app;
             manifest = XElement.Load(Path.Combine(AppContext.BaseDirectory, "WMAppManifest.xml"));
+            agent = manifest.Descendants("BackgroundServiceAgent").First();
             PicturesFolder = picturesFolder;
             IsProvider = false;
             LockScreenImage = null;
@@ -121,7 +123,6 @@ namespace WindowsPhone
                 Shown.Add("agent: not scheduled");
                 return;
             }
-            XElement agent = manifest.Descendants("BackgroundServiceAgent").First();
             Assembly assembly = new PhoneProcess().LoadFromAssemblyName(new AssemblyName((string)agent.Attribute("Source")));
             ScheduledTaskAgent instance = (ScheduledTaskAgent)Activator.CreateInstance(assembly.GetType((string)agent.Attribute("Type"), true));
             instance.Invoke(task);
@@ -262,7 +263,7 @@ namespace WindowsPhone
             {
                 string path = Path.Combine(AppContext.BaseDirectory, assemblyName.Name + ".dll");
                 bool own = assemblyName.Name == appName
-                    || assemblyName.Name == (string)manifest.Descendants("BackgroundServiceAgent").First().Attribute("Source");
+                    || assemblyName.Name == (string)agent.Attribute("Source");
                 return own ? LoadFromAssemblyPath(path) : null;
             }
         }
