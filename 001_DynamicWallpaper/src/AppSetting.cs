@@ -48,7 +48,9 @@ namespace DynamicWallpaper
                     // pictures are.
                     newImage.DecodePixelHeight = 100;
                     newImage.DecodePixelWidth = 100;
-                    newImage.SetSource(mediaPicture.Image);
+                    Stream imageStream = mediaPicture.Image;
+                    newImage.SetSource(imageStream);
+                    imageStream.Close();
                     PictureViewModel picture = new PictureViewModel { Name = mediaPicture.Name, Image = newImage };
                     slideshow.Add(picture);
                 }
@@ -144,6 +146,7 @@ namespace DynamicWallpaper
                     newImage.DecodePixelHeight = 100;
                     newImage.DecodePixelWidth = 100;
                     newImage.SetSource(imageStream);
+                    imageStream.Close();
                     PictureViewModel picture = new PictureViewModel { Name = pictureName, Image = newImage };
 
                     slideshow.Add(picture);

@@ -52,8 +52,8 @@ namespace DynamicWallpaper
 
         private void SelectCurrentFrequency()
         {
-            // The first line holds the hours as written by double.ToString, so 0.5 is stored as
-            // "0.5" and 2 as "2".
+            // The first line holds the hours as written by double.ToString in the invariant culture,
+            // so 0.5 is stored as "0.5" and 2 as "2".
             List<String> fileContent = isoStore.ReadFromFile("WallpaperFrequency.txt");
             if(fileContent.Count > 0)
             {
@@ -75,8 +75,8 @@ namespace DynamicWallpaper
                         Frequency_Picker.SelectedIndex = 4;
                         break;
                     default:
-                        // Index 5 is past the five entries SettingsViewModel adds.
-                        Frequency_Picker.SelectedIndex = 5;
+                        // An unknown value shows "2 hours", matching the field default.
+                        Frequency_Picker.SelectedIndex = 1;
                         break;
                 }
             }
@@ -108,7 +108,7 @@ namespace DynamicWallpaper
                 isoStore.WriteText(modeString, "SlideshowMode.txt");
             }
             // The frequency is saved on every navigation away, including the one Reset starts.
-            isoStore.WriteText(this.wallpaperFrequency.ToString(), "WallpaperFrequency.txt");
+            isoStore.WriteText(this.wallpaperFrequency.ToString(System.Globalization.CultureInfo.InvariantCulture), "WallpaperFrequency.txt");
         }
 
         private void Clear_Disliked_Handler(object sender, RoutedEventArgs e)

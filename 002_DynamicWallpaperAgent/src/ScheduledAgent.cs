@@ -79,8 +79,8 @@ namespace DynamicWallpaper.Agent
                     if (freqContents.Count > 0)
                     {
                         // The first line of the file holds the interval in hours, and it may be
-                        // fractional.
-                        frequency = Convert.ToDouble(freqContents[0]);
+                        // fractional, written in the invariant culture.
+                        frequency = Convert.ToDouble(freqContents[0], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     DateTime now = DateTime.Now;

@@ -217,8 +217,8 @@ namespace System.Windows.Media.Imaging
         {
             FileStream file = streamSource as FileStream;
             Name = file != null ? Path.GetFileName(file.Name) : "picture";
-            using (streamSource)
-                streamSource.CopyTo(Stream.Null);
+            // As on the phone, the stream is read now and left open for the caller to close.
+            streamSource.CopyTo(Stream.Null);
         }
     }
 }

@@ -9,8 +9,10 @@ using WindowsPhone;
 
 namespace Microsoft.Xna.Framework.Media
 {
-    public class MediaLibrary
+    public class MediaLibrary : IDisposable
     {
+        public void Dispose() { }
+
         public PictureCollection Pictures
         {
             get { return new PictureCollection(System.IO.Directory.GetFiles(Device.PicturesFolder, "*", SearchOption.AllDirectories)); }

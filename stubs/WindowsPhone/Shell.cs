@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
@@ -66,6 +67,9 @@ namespace Microsoft.Phone.Controls
             {
                 if (value == selectedIndex)
                     return;
+                // As on the phone, an index past the picker's items is refused.
+                if (value < -1 || value >= (ItemsSource == null ? 0 : ItemsSource.Cast<object>().Count()))
+                    throw new ArgumentOutOfRangeException("SelectedIndex");
                 selectedIndex = value;
                 if (SelectionChanged != null)
                     SelectionChanged(this, new SelectionChangedEventArgs(new object[0], new object[0]));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO.IsolatedStorage;
 using Xunit;
 
@@ -63,6 +64,29 @@ namespace DynamicWallpaper.Tests
             Do("agent", "back");
             Assert.Contains("message: A problem with the background agent occured", Do("launch"));
             Assert.DoesNotContain("message:", Do("back", "launch"));
+        }
+
+        [Fact]
+        public void HalfHourFrequencyKeepsOnACommaLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Do("tap settings", "select Frequency_Picker 0", "back");
+                Assert.Contains("picker Frequency_Picker: *30 minutes", Do("tap settings"));
+                string before = Wallpaper();
+                StartedAt(DateTime.Now.AddMinutes(-30));
+                Do("back", "agent");
+                Assert.NotEqual(before, Wallpaper());
+
+                Store.WriteText("0,5", "WallpaperFrequency.txt");
+                Assert.Contains("picker Frequency_Picker: 30 minutes, *2 hours", Do("tap settings"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -42,13 +42,15 @@ namespace DynamicWallpaper.ViewModels
 
                 //Set default image if album is empty
                 if(album.Pictures.Count > 0)
-                    imageView.SetSource(album.Pictures[album.Pictures.Count - 1].GetImage());
+                    using (Stream imageStream = album.Pictures[album.Pictures.Count - 1].GetImage())
+                        imageView.SetSource(imageStream);
                 else
                 {
                     Uri resourceUri = new Uri("DefaultAlbum.jpg", UriKind.Relative);
                     // An empty album gets the bundled DefaultAlbum.jpg so every entry has an
                     // image.
-                    imageView.SetSource(Application.GetResourceStream(resourceUri).Stream);
+                    using (Stream imageStream = Application.GetResourceStream(resourceUri).Stream)
+                        imageView.SetSource(imageStream);
                 }
 
                 String albumName = album.Name;

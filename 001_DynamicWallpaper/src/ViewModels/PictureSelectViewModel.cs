@@ -59,7 +59,8 @@ namespace DynamicWallpaper.ViewModels
                     // Thumbnails decode at 100 by 100, smaller than album covers, since an album
                     // can hold many pictures.
                     imageView.DecodePixelWidth = 100;
-                    imageView.SetSource(pic.GetImage());
+                    using (System.IO.Stream imageStream = pic.GetImage())
+                        imageView.SetSource(imageStream);
 
                     Pictures.Add(new PictureViewModel() { Image = imageView, Name = pic.Name });
                 }

@@ -16,10 +16,9 @@ namespace DynamicWallpaper.ViewModels
             {
                 BitmapImage image = new BitmapImage();
 
-                Microsoft.Xna.Framework.Media.MediaLibrary lib = new Microsoft.Xna.Framework.Media.MediaLibrary();
-
                 // The whole library is scanned each time Picture is read, and the first name match
                 // wins.
+                using (Microsoft.Xna.Framework.Media.MediaLibrary lib = new Microsoft.Xna.Framework.Media.MediaLibrary())
                 foreach (Microsoft.Xna.Framework.Media.Picture pic in lib.Pictures)
                 {
                     if (pic.Name.Equals(App.appSetting.selectedPicture.Name))
@@ -27,7 +26,8 @@ namespace DynamicWallpaper.ViewModels
                         image.DecodePixelHeight = pic.Height;
                         // The picture is decoded at its own size, not as a thumbnail.
                         image.DecodePixelWidth = pic.Width;
-                        image.SetSource(pic.GetImage());
+                        using (System.IO.Stream imageStream = pic.GetImage())
+                            image.SetSource(imageStream);
                         break;
                     }
                 }
