@@ -97,7 +97,6 @@ namespace DynamicWallpaper
             int numRemoved = 0;
             foreach (int pictureIndex in pictureIndices)
             {
-                PictureViewModel pictureView = slideshow[pictureIndex - numRemoved];
                 slideshow.RemoveAt(pictureIndex - numRemoved);
                 numRemoved++;
             }

@@ -143,9 +143,7 @@ namespace DynamicWallpaper
         {
             // Hour and minute go on separate lines with no padding. For example, 14:05 is written
             // as "14\n5".
-            string info;
-            int hour = DateTime.Now.Hour;
-            info = hour + "\n" + DateTime.Now.Minute;
+            string info = DateTime.Now.Hour + "\n" + DateTime.Now.Minute;
             isoStore.WriteText(info, "AgentStartTime.txt");
         }        
 

@@ -114,8 +114,7 @@ namespace DynamicWallpaper
                 // Every item is both added to the selection and flagged, so the view shows it
                 // selected right away.
                 PictureListBox.SelectedItems.Add(picture);
-                PictureViewModel tmp = (PictureViewModel)picture;
-                tmp.IsSelected = true;
+                ((PictureViewModel)picture).IsSelected = true;
                 ApplicationBarIconButton addButton = (ApplicationBarIconButton)ApplicationBar.Buttons[0];
                 addButton.IsEnabled = true;
             }

@@ -11,10 +11,9 @@ namespace DynamicWallpaper
         {
             // IsSelected flags are reset before the selection is cleared, because afterwards
             // SelectedItems is empty.
-            foreach(Object eo in listBox.SelectedItems)
+            foreach(PictureViewModel picture in listBox.SelectedItems)
             {
-                PictureViewModel tmp = (PictureViewModel)eo;
-                tmp.IsSelected = false;
+                picture.IsSelected = false;
             }
             listBox.SelectedIndex = -1;
         }

@@ -92,9 +92,9 @@ namespace DynamicWallpaper.Agent
                         // The first stored start is 30 minutes before now, so with the default 2
                         // hours the first run is outside the window (0.5 and 0.667 hours both
                         // exceed 0.1667).
-                        DateTime yesterday = now - new TimeSpan(0, 30, 0);
-                        startTimeContents[0] = yesterday.Hour.ToString();
-                        startTimeContents[1] = yesterday.Minute.ToString();
+                        DateTime halfHourAgo = now - new TimeSpan(0, 30, 0);
+                        startTimeContents[0] = halfHourAgo.Hour.ToString();
+                        startTimeContents[1] = halfHourAgo.Minute.ToString();
                         string storeContent = startTimeContents[0] + "\n" + startTimeContents[1];
                         isoStore.WriteText(storeContent, "AgentStartTime.txt");
                     }

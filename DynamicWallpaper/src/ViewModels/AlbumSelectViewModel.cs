@@ -53,9 +53,7 @@ namespace DynamicWallpaper.ViewModels
                         imageView.SetSource(imageStream);
                 }
 
-                String albumName = album.Name;
-
-                Items.Add(new PictureViewModel() { Name = albumName, Image = imageView});
+                Items.Add(new PictureViewModel() { Name = album.Name, Image = imageView});
             }
 
             // Calling LoadData again appends every album a second time; callers check IsDataLoaded
